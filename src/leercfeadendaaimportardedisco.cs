@@ -258,4 +258,25 @@ namespace GeneXus.Programs
 
 	}
 
+	public class leercfeadendaaimportardedisco__default : DataStoreHelperBase
+	{
+		public override CursorDef[] getCursors( )
+		{
+			ParDef[] prmP003E2 = new ParDef[] {
+			new ParDef("@EmpresaId"),
+			new ParDef("@ComprobanteIDUnico"),
+			new ParDef("@ComprobanteXML"),
+			new ParDef("@ComprobanteProcesado"),
+			new ParDef("@ComprobanteAUXFECabID"){Nullable=true},
+			new ParDef("@ComprobanteAUXFEFechaAlta"){Nullable=true},
+			new ParDef("@ComprobanteAdenda"){Nullable=true},
+			new ParDef("@ComprobanteError"){Nullable=true},
+			new ParDef("@ComprobanteErrorDescripcion"){Nullable=true}
+			};
+			return new CursorDef[] {
+				new CursorDef("P003E2", "INSERT INTO ComprobantesXML(EmpresaId, ComprobanteIDUnico, ComprobanteXML, ComprobanteProcesado, ComprobanteAUXFECabID, ComprobanteAUXFEFechaAlta, ComprobanteAdenda, ComprobanteError, ComprobanteErrorDescripcion) VALUES(@EmpresaId, @ComprobanteIDUnico, @ComprobanteXML, @ComprobanteProcesado, @ComprobanteAUXFECabID, @ComprobanteAUXFEFechaAlta, @ComprobanteAdenda, @ComprobanteError, @ComprobanteErrorDescripcion)", GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKDUPKEY, prmP003E2)
+			};
+		}
+	}
+
 }

@@ -1,0 +1,1 @@
+new GeneXus.Programs.leercfeadendaaimportardedisco().execute(long.Parse(args[0]));
