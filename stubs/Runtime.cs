@@ -166,11 +166,9 @@ namespace GeneXus.Data.NTier
 			int i = 0;
 			foreach (ParDef par in cursors[cursor].Parms)
 			{
-				Object value = parms[i++];
-				if ( par.Nullable )
-					value = (bool)value ? DBNull.Value : parms[i];
-				i += par.Nullable ? 1 : 0;
-				cmd.Parameters.AddWithValue(par.Name, value);
+				bool isNull = par.Nullable && (bool)parms[i++];
+				cmd.Parameters.AddWithValue(par.Name, isNull ? DBNull.Value : parms[i]);
+				i++;
 			}
 			status[cursor] = 0;
 			try
@@ -227,7 +225,8 @@ namespace GeneXus.Utils
 		public int ErrCode;
 		public string ErrDescription = "";
 		public GxFile( string basePath ) => this.basePath = basePath;
-		string Path( string name ) => System.IO.Path.Combine(basePath, name.Replace('\\', '/'));
+		internal static string FullName( string basePath, string name ) => System.IO.Path.Combine(basePath, name.Replace('\\', '/'));
+		string Path( string name ) => FullName(basePath, name);
 		public string GetAbsoluteName( ) => Path(Source);
 		public string GetName( ) => System.IO.Path.GetFileName(Path(Source));
 
@@ -272,7 +271,7 @@ namespace GeneXus.Utils
 		public GxFileCollection GetFiles( string filter )
 		{
 			GxFileCollection files = new();
-			foreach (string name in Directory.GetFiles(Path.Combine(basePath, Source.Replace('\\', '/')), filter, new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive }))
+			foreach (string name in Directory.GetFiles(GxFile.FullName(basePath, Source), filter, new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive }))
 				files.Add(new GxFile(basePath) { Source = name });
 			return files;
 		}
