@@ -145,9 +145,9 @@ namespace GeneXus.Programs
 				{
 					AV20ArchivoXMLError = StringUtil.Trim( AV18ImportarCFEAdendaDestinoError)+"\\"+AV14File.GetName();
 					AV14File.Copy(AV20ArchivoXMLError);
-					// Position of the first dot minus one. For "A1.xml" the dot is at 3, giving
-					// "A1" and "A1_Error.txt". For "a.b.xml" only "a" is kept.
-					AV26Posicion = (short)(StringUtil.StringSearch( AV14File.GetName(), ".", 1)-1);
+					// Position of the last dot minus one. For "A1.xml" the dot is at 3, giving
+					// "A1" and "A1_Error.txt". For "a.b.xml" "a.b" is kept.
+					AV26Posicion = (short)(StringUtil.StringSearchRev( AV14File.GetName(), ".", -1)-1);
 					AV24ArchivoTXTError = StringUtil.Substring( AV14File.GetName(), 1, (int)(AV26Posicion));
 					AV24ArchivoTXTError = StringUtil.Trim( AV18ImportarCFEAdendaDestinoError)+"\\"+StringUtil.Trim( AV24ArchivoTXTError)+"_Error.txt";
 					new prcgrabararchivo(context ).execute(  AV24ArchivoTXTError,  AV17XML, out  AV22ErrDesc1, out  AV21ErrorBool1) ;
@@ -185,8 +185,8 @@ namespace GeneXus.Programs
 					pr_default.close(0);
 					// Marks the table as changed so cached queries on it are not reused.
 					dsDefault.SmartCacheProvider.SetUpdated("ComprobantesXML");
-					// Status 1 only sets Gx_err and a message. The file is still moved to the OK
-					// folder below.
+					// Status 1 sets Gx_err and a message, and the file stays in the origin
+					// folder.
 					if ( (pr_default.getStatus(0) == 1) )
 					{
 						context.Gx_err = 1;
@@ -196,10 +196,10 @@ namespace GeneXus.Programs
 					{
 						context.Gx_err = 0;
 						Gx_emsg = "";
+						AV28ArchivoXMLOK = StringUtil.Trim( AV27ImportarCFEAdendaDestinoOK)+"\\"+AV14File.GetName();
+						AV14File.Copy(AV28ArchivoXMLOK);
+						AV14File.Delete();
 					}
-					AV28ArchivoXMLOK = StringUtil.Trim( AV27ImportarCFEAdendaDestinoOK)+"\\"+AV14File.GetName();
-					AV14File.Copy(AV28ArchivoXMLOK);
-					AV14File.Delete();
 				}
 				AV33GXV2 = (int)(AV33GXV2+1);
 			}

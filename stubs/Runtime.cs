@@ -208,7 +208,7 @@ namespace GeneXus.Utils
 	{
 		public static string BoolToStr( bool b ) => b ? "true" : "false";
 		public static string StringReplace( string s, string from, string to ) => s.Replace(from, to);
-		public static int StringSearch( string s, string find, int start ) => s.IndexOf(find, start - 1, StringComparison.Ordinal) + 1;
+		public static int StringSearchRev( string s, string find, int start ) => s.LastIndexOf(find, start < 0 ? s.Length - 1 : start - 1, StringComparison.Ordinal) + 1;
 		public static string Substring( string s, int start, int len ) => s.Substring(start - 1, len);
 		public static string Trim( string s ) => s.Trim();
 	}

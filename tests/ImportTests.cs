@@ -40,8 +40,8 @@ public class ImportTests
 		new leercfeadendaaimportardedisco().execute(1);
 		Assert.Equal("1 A1.xml <a/> 0 ;1 B2.xml <b/> 0 ", Db("SELECT group_concat(concat_ws(' ', EmpresaId, ComprobanteIDUnico, ComprobanteXML, ComprobanteProcesado, coalesce(ComprobanteAUXFECabID, ComprobanteAUXFEFechaAlta, ComprobanteAdenda, ComprobanteError, ComprobanteErrorDescripcion, '')), ';') FROM (SELECT * FROM ComprobantesXML ORDER BY 2)"));
 		Assert.Equal("A1.xml B2.xml", Files("DestinoOK"));
-		Assert.Equal("C3.v.xml C3_Error.txt", Files("DestinoError"));
-		Assert.Equal("<c>", File.ReadAllText("DestinoError/C3_Error.txt"));
+		Assert.Equal("C3.v.xml C3.v_Error.txt", Files("DestinoError"));
+		Assert.Equal("<c>", File.ReadAllText("DestinoError/C3.v_Error.txt"));
 		Assert.Equal("", Files("Origen"));
 	}
 
@@ -55,7 +55,7 @@ public class ImportTests
 		new leercfeadendaaimportardedisco(context).execute(1);
 		Assert.Equal(1, context.Gx_err);
 		Assert.Equal("<old/>", Db("SELECT group_concat(ComprobanteXML) FROM ComprobantesXML"));
-		Assert.Equal("A1.xml", Files("DestinoOK"));
+		Assert.Equal("A1.xml", Files("Origen"));
 	}
 
 	[Fact]
