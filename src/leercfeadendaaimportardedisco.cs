@@ -23,7 +23,6 @@ namespace GeneXus.Programs
 		private long AV8EmpresaId;
 		private long A1EmpresaId;
 		private long A457ComprobanteAUXFECabID;
-		private string GXt_char1;
 		private string AV31Pgmname;
 		private string Gx_emsg;
 		private DateTime A458ComprobanteAUXFEFechaAlta;
@@ -112,17 +111,9 @@ namespace GeneXus.Programs
 
 		private void executePrivate( )
 		{
-			// The output variable is seeded before each call because it is passed as an out
-			// parameter.
-			GXt_char1 = AV9ImportarCFEAdendaOrigen;
-			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaOrigen", out GXt_char1) ;
-			AV9ImportarCFEAdendaOrigen = GXt_char1;
-			GXt_char1 = AV18ImportarCFEAdendaDestinoError;
-			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaDestinoError", out GXt_char1) ;
-			AV18ImportarCFEAdendaDestinoError = GXt_char1;
-			GXt_char1 = AV27ImportarCFEAdendaDestinoOK;
-			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaDestinoOK", out GXt_char1) ;
-			AV27ImportarCFEAdendaDestinoOK = GXt_char1;
+			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaOrigen", out AV9ImportarCFEAdendaOrigen) ;
+			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaDestinoError", out AV18ImportarCFEAdendaDestinoError) ;
+			new prcgetempresaparm(context ).execute(  AV8EmpresaId,  "ImportarCFEAdendaDestinoOK", out AV27ImportarCFEAdendaDestinoOK) ;
 			AV13directory.Source = AV9ImportarCFEAdendaOrigen;
 			new prcdebugfile(context ).execute(  AV31Pgmname,  "Ruta Origen") ;
 			new prcdebugfile(context ).execute(  AV31Pgmname,  AV9ImportarCFEAdendaOrigen) ;
@@ -131,7 +122,7 @@ namespace GeneXus.Programs
 			AV32GXV1 = AV13directory.GetFiles("*.xml");
 			while ( AV33GXV2 <= AV32GXV1.ItemCount )
 			{
-				AV14File = ((GxFile)AV32GXV1.Item(AV33GXV2));
+				AV14File = AV32GXV1.Item(AV33GXV2);
 				AV12filename = AV14File.GetAbsoluteName();
 				new prccargararchivo(context ).execute(  AV12filename, out  AV17XML, out  AV16ErrDesc, out  AV15ErrorBool) ;
 				new prcdebugfile(context ).execute(  AV31Pgmname,  "FileName") ;
@@ -148,7 +139,7 @@ namespace GeneXus.Programs
 					// Position of the last dot minus one. For "A1.xml" the dot is at 3, giving
 					// "A1" and "A1_Error.txt". For "a.b.xml" "a.b" is kept.
 					AV26Posicion = (short)(StringUtil.StringSearchRev( AV14File.GetName(), ".", -1)-1);
-					AV24ArchivoTXTError = StringUtil.Substring( AV14File.GetName(), 1, (int)(AV26Posicion));
+					AV24ArchivoTXTError = StringUtil.Substring( AV14File.GetName(), 1, AV26Posicion);
 					AV24ArchivoTXTError = StringUtil.Trim( AV18ImportarCFEAdendaDestinoError)+"\\"+StringUtil.Trim( AV24ArchivoTXTError)+"_Error.txt";
 					new prcgrabararchivo(context ).execute(  AV24ArchivoTXTError,  AV17XML, out  AV22ErrDesc1, out  AV21ErrorBool1) ;
 					// The file is deleted only after it has been copied, so it is moved rather
@@ -201,7 +192,7 @@ namespace GeneXus.Programs
 						AV14File.Delete();
 					}
 				}
-				AV33GXV2 = (int)(AV33GXV2+1);
+				AV33GXV2 = AV33GXV2+1;
 			}
 			cleanup();
 		}
@@ -227,7 +218,6 @@ namespace GeneXus.Programs
 			AV9ImportarCFEAdendaOrigen = "";
 			AV18ImportarCFEAdendaDestinoError = "";
 			AV27ImportarCFEAdendaDestinoOK = "";
-			GXt_char1 = "";
 			AV13directory = new GxDirectory(context.GetPhysicalPath());
 			AV31Pgmname = "";
 			AV32GXV1 = new GxFileCollection();
@@ -239,7 +229,7 @@ namespace GeneXus.Programs
 			A455ComprobanteXML = "";
 			A459ComprobanteAdenda = "";
 			A461ComprobanteErrorDescripcion = "";
-			A458ComprobanteAUXFEFechaAlta = (DateTime)(DateTime.MinValue);
+			A458ComprobanteAUXFEFechaAlta = DateTime.MinValue;
 			Gx_emsg = "";
 			AV28ArchivoXMLOK = "";
 			AV20ArchivoXMLError = "";
