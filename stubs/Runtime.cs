@@ -175,7 +175,7 @@ namespace GeneXus.Data.NTier
 			{
 				readers[cursor] = cmd.ExecuteReader();
 			}
-			catch ( SqliteException e ) when ( e.SqliteExtendedErrorCode == 1555 && cursors[cursor].Mask.HasFlag(GxErrorMask.GX_MASKDUPKEY) )
+			catch ( SqliteException e ) when ( e.SqliteExtendedErrorCode == SQLitePCL.raw.SQLITE_CONSTRAINT_PRIMARYKEY && cursors[cursor].Mask.HasFlag(GxErrorMask.GX_MASKDUPKEY) )
 			{
 				status[cursor] = 1;
 				return;
